@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class BreakRabbit : MonoBehaviour
+{
+    public GameObject fractured;
+
+    /// <summary>
+    /// Any trigger contact swaps this object for the fractured prefab. No tag or layer is checked.
+    /// </summary>
+    public void OnTriggerEnter(Collider other)
+    {
+        Instantiate(fractured, transform.position, 
+        Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z));
+        Destroy(gameObject);
+    }
+}
