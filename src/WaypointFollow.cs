@@ -92,7 +92,7 @@ public class WaypointFollow : MonoBehaviour
             Instantiate(explosion, transform.position, transform.rotation);
             switch (enemy.enemytype)
             {
-                case EnemyType.SmallAlienAss:
+                case EnemyType.SmolFrensMedFren:
                     AudioManager.instance.PlayOneShot(FMODEvents.instance.SmallExplosion, this.transform.position);
                     break;
                 case EnemyType.BigBoiWithTheFatAss:
