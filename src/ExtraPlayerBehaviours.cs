@@ -108,6 +108,8 @@ public class ExtraPlayerBehaviours : MonoBehaviour
         if (playerControls.Player.Reload.triggered)
 		{
 			Reload();
+            // The current time's gun reads the press in MyInput, which reloads it.
+            (isInPast ? pastProjGun : futureProjGun).MyInput();
         }
 
         if(GameController.instance.canChangeTime)

@@ -55,11 +55,7 @@ public class WaypointFollow : MonoBehaviour
 
     void Update()
     {
-        if (attackUnit == false)
-        {
-            MoveToPoint();
-        }
-        
+        // A walker moves on through the else branch below, once a frame.
         // An attack unit chases the player only when its layer matches the current time: layer 7
         // with isFuture, layer 8 without it.
         if (GameController.instance.isFuture && 
@@ -82,9 +78,8 @@ public class WaypointFollow : MonoBehaviour
 
     void IterateWaypointIndex()
     {
-        // Index reaches Length only after the last waypoint, so arrival at the base is the step
-        // after the final point.
-        if (waypointIndex == waypoints.Length)
+        // Reaching the last waypoint is arriving at the base.
+        if (waypointIndex == waypoints.Length - 1)
         {
             GameController.instance.BaseDamage(GetComponent<Enemy>().stats.enemyDamage);
             GetComponent<Break>().BreakApart();
