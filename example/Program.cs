@@ -75,9 +75,8 @@ public static class Host
             parts.Add("score " + Scenes.score.text);
             parts.Add($"base {Scenes.baseHealth.value:F1}");
             parts.Add($"fires {Scenes.fires.Count(f => f.activeSelf)}/{Scenes.fires.Count}");
-            parts.Add(Scenes.pastUI.activeSelf
-                ? $"ammo {Scenes.spareAmmo.text}, chambers {Scenes.chambers.Count(c => c.enabled)}"
-                : $"heat {Scenes.heatBar.fillAmount:F2}");
+            if (Scenes.pastUI.activeSelf) parts.Add($"ammo {Scenes.spareAmmo.text}, chambers {Scenes.chambers.Count(c => c.enabled)}");
+            if (Scenes.futureUI.activeSelf) parts.Add($"heat {Scenes.heatBar.fillAmount:F2}");
         }
         IEnumerable<string> view = Object.FindObjectsOfType<Renderer>()
             .Where(r => (camera.cullingMask & 1 << r.gameObject.layer) != 0)

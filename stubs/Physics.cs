@@ -88,8 +88,6 @@ namespace UnityEngine
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
-
         internal static bool Collide(Collider a, Collider b) => !ignored[a.gameObject.layer, b.gameObject.layer];
 
         internal static IEnumerable<Collider> Colliders() => Engine.Live().SelectMany(go => go.components).OfType<Collider>();
@@ -166,13 +164,13 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     if (!(a.isTrigger || b.isTrigger) || !Collide(a, b) || a.attachedRigidbody is Rigidbody r && r == b.attachedRigidbody) continue;
                     Bounds boxA = a.bounds, boxB = b.bounds;
-                    bool overlap = Overlap(boxA, boxB);
-                    if (overlap) now.Add((a.id, b.id));
-                    if (touching.Contains((a.id, b.id))) continue;
                     // Swept: the path of a's centre, relative to b, against b grown by a's half size.
                     Vector3 motion = (a.attachedRigidbody?.stepMotion ?? Vector3.zero) - (b.attachedRigidbody?.stepMotion ?? Vector3.zero);
-                    bool swept = motion.magnitude > 0 && Enter(boxA.center - motion, motion, new Bounds(boxB.center, boxB.size + boxA.size), out float t) && t <= 1;
-                    if (!overlap && !swept) continue;
+                    bool touch = Overlap(boxA, boxB) || motion.magnitude > 0
+                        && Enter(boxA.center - motion, motion, new Bounds(boxB.center, boxB.size + boxA.size), out float t) && t <= 1;
+                    if (!touch) continue;
+                    now.Add((a.id, b.id));
+                    if (touching.Contains((a.id, b.id))) continue;
                     Engine.Send(a.gameObject, "OnTriggerEnter", b);
                     Engine.Send(b.gameObject, "OnTriggerEnter", a);
                 }
