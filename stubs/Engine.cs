@@ -282,7 +282,7 @@ namespace UnityEngine
         public static void EndLoad()
         {
             loading = false;
-            foreach (GameObject go in objects.ToList()) Refresh(go);
+            foreach (Component c in objects.SelectMany(go => go.components).ToList()) Wake(c);
         }
 
         internal static void RequestScene(int index) => sceneToLoad = index;
