@@ -157,17 +157,18 @@ namespace UnityEngine
             }
 
             List<Collider> colliders = Colliders().ToList();
+            List<Rigidbody> bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            List<Bounds> boxes = colliders.Select(c => c.bounds).ToList();
             var now = new HashSet<(int, int)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (!(a.isTrigger || b.isTrigger) || !Collide(a, b) || a.attachedRigidbody is Rigidbody r && r == b.attachedRigidbody) continue;
-                    Bounds boxA = a.bounds, boxB = b.bounds;
+                    if (!(a.isTrigger || b.isTrigger) || !Collide(a, b) || bodies[i] != null && bodies[i] == bodies[j]) continue;
                     // Swept: the path of a's centre, relative to b, against b grown by a's half size.
-                    Vector3 motion = (a.attachedRigidbody?.stepMotion ?? Vector3.zero) - (b.attachedRigidbody?.stepMotion ?? Vector3.zero);
-                    bool touch = Overlap(boxA, boxB) || motion.magnitude > 0
-                        && Enter(boxA.center - motion, motion, new Bounds(boxB.center, boxB.size + boxA.size), out float t) && t <= 1;
+                    Vector3 motion = (bodies[i]?.stepMotion ?? Vector3.zero) - (bodies[j]?.stepMotion ?? Vector3.zero);
+                    bool touch = Overlap(boxes[i], boxes[j]) || motion.magnitude > 0
+                        && Enter(boxes[i].center - motion, motion, new Bounds(boxes[j].center, boxes[j].size + boxes[i].size), out float t) && t <= 1;
                     if (!touch) continue;
                     now.Add((a.id, b.id));
                     if (touching.Contains((a.id, b.id))) continue;
