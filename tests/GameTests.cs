@@ -94,16 +94,16 @@ public class GameTests : IDisposable
     public void WavesStopAtTheCapAndTheMusicFollowsTheThreat()
     {
         Game();
-        var units = new System.Collections.Generic.List<int>();
-        for (int frame = 0; frame < 100 * 30; frame++)
+        Host.Do("wait 100");
+        Assert.Equal(35, WaveSpawner.instance.currentUnits);
+        foreach (int units in new[] { 5, 6, 15, 16 })
         {
+            WaveSpawner.instance.currentUnits = units;
+            // The level is counted in one frame and pushed in the next.
             Engine.Step();
-            units.Add(WaveSpawner.instance.currentUnits);
-            // The level pushed in a frame was counted in the frame before it, from the units of the one before that.
-            int threat = int.Parse(Regex.Matches(output.ToString(), @"music Threat = (\d)").Last().Groups[1].Value);
-            if (frame >= 2) Assert.Equal(units[frame - 2] > 15 ? 2 : units[frame - 2] > 5 ? 1 : 0, threat);
+            Engine.Step();
+            Assert.Equal((units > 15 ? 2 : units > 5 ? 1 : 0).ToString(), Regex.Matches(output.ToString(), @"music Threat = (\d)").Last().Groups[1].Value);
         }
-        Assert.Equal(35, units.Last());
     }
 
     [Fact]
