@@ -90,7 +90,7 @@ namespace UnityEngine
 
         internal static bool Collide(Collider a, Collider b) => !ignored[a.gameObject.layer, b.gameObject.layer];
 
-        internal static IEnumerable<Collider> Colliders() => Engine.Live().SelectMany(go => go.components).OfType<Collider>();
+        internal static IEnumerable<Collider> Colliders() => Object.FindObjectsOfType<Collider>();
 
         internal static bool Overlap(Bounds a, Bounds b) =>
             a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
@@ -146,7 +146,7 @@ namespace UnityEngine
         /// <summary>One physics step: bodies move, then boxes that start to overlap send OnTriggerEnter.</summary>
         internal static void Step(float dt)
         {
-            foreach (Rigidbody body in Engine.Live().SelectMany(go => go.components).OfType<Rigidbody>())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.stepMotion = Vector3.zero;
                 if (body.isKinematic) { body.force = Vector3.zero; continue; }
