@@ -13,7 +13,7 @@ public class Break : MonoBehaviour
         {
             isBroken = !isBroken;
             Instantiate(fractured, transform.position, 
-                Quaternion.Euler(transform.rotation.x, transform.rotation.y - 180, transform.rotation.z));
+                Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - 180, transform.eulerAngles.z));
             Destroy(gameObject);
         }
     }

@@ -10,7 +10,7 @@ public class BreakRabbit : MonoBehaviour
     public void OnTriggerEnter(Collider other)
     {
         Instantiate(fractured, transform.position, 
-        Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z));
+        Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z));
         Destroy(gameObject);
     }
 }

@@ -69,6 +69,11 @@ public class Enemy : MonoBehaviour
 
     private void Die()
     {
+        // A second hit in the same frame finds the alien already broken and does nothing.
+        if (GetComponent<Break>().isBroken)
+        {
+            return;
+        }
         // The drop roll and WaveSpawner.UnitDied run before the object is broken apart.
         OnDeath();
 

@@ -184,6 +184,8 @@ public class ExtraPlayerBehaviours : MonoBehaviour
         {
             if (ammoRemaining > 0)
             {
+                // The cylinder holds what the past gun has left after its shots.
+                ammoInGun = pastProjGun.bulletsLeft;
                 // Reloads up to the six-round cylinder. With 2 loaded and 14 spare it loads 4,
                 // leaving 6 loaded and 10 spare.
                 int ammoToRefresh = Mathf.Min(6 - ammoInGun, ammoRemaining);

@@ -21,10 +21,10 @@ public class MainMenu : MonoBehaviour
     void Update()
     {
         //Handles the Camera Spin
-        float t = (Mathf.Sin(Time.time) + 1) / 2;
-        // t stays in 0..1, so yaw swings between the two limits, then scales; e.g. limits 10 and
-        // 50 at factor 0.5 sway 5 to 25.
-        float rot = Mathf.Lerp(camMinRot, camMaxRot, t) * camSpeedFactor;
+        float t = (Mathf.Sin(Time.time * camSpeedFactor) + 1) / 2;
+        // t stays in 0..1, so yaw swings between the two limits; the factor slows the sway, e.g.
+        // 0.5 takes twice as long to swing from one limit to the other.
+        float rot = Mathf.Lerp(camMinRot, camMaxRot, t);
 
         menuCam.transform.eulerAngles = new Vector3(menuCam.transform.eulerAngles.x, rot, menuCam.transform.eulerAngles.z);
     }

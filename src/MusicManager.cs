@@ -17,6 +17,13 @@ public class MusicManager : MonoBehaviour
         musicInstance.start();
     }
 
+    private void OnDestroy()
+    {
+        // The instance outlives the object unless it is stopped and released with it.
+        musicInstance.stop(STOP_MODE.ALLOWFADEOUT);
+        musicInstance.release();
+    }
+
     void Update()
     {
         // Parameters are pushed before threatLevel is recomputed below, so the music follows the

@@ -26,7 +26,8 @@ public class ProjectileGun : MonoBehaviour
     public float timeBetweenShooting, spread, reloadTime, timeBetweenShots;
     public int magazineSize, bulletsPerTap;
     public bool allowButtonHold;
-    int bulletsLeft, bulletsShot;
+    public int bulletsLeft;
+    int bulletsShot;
 
     //bools 
     bool shooting, readyToShoot, reloading;
@@ -127,7 +128,7 @@ public class ProjectileGun : MonoBehaviour
         //Instantiate bullet/projectile
         GameObject currentBullet = Instantiate(bullet, attackPoint.position, Quaternion.identity);
         //Rotate bullet to shoot direction
-        currentBullet.transform.forward = directionWithoutSpread.normalized;
+        currentBullet.transform.forward = directionWithSpread.normalized;
 
         //Add forces to bullet
         currentBullet.GetComponent<Rigidbody>().AddForce(directionWithSpread.normalized * shootForce, ForceMode.Impulse);

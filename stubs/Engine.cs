@@ -480,6 +480,7 @@ namespace UnityEngine
             {
                 c.destroyed = true;
                 Wake(c);
+                if (c.awoken) Send(c, "OnDestroy");
                 c.go.components.Remove(c);
                 return;
             }
@@ -487,7 +488,7 @@ namespace UnityEngine
             foreach (GameObject go in Tree(root).ToList())
             {
                 go.destroyed = true;
-                foreach (Component part in go.components) { part.destroyed = true; Wake(part); }
+                foreach (Component part in go.components) { part.destroyed = true; Wake(part); if (part.awoken) Send(part, "OnDestroy"); }
                 objects.Remove(go);
             }
             root.transform.parent?.children.Remove(root.transform);

@@ -1,6 +1,6 @@
 // Stand-in for FMOD for Unity (FMODUnity, FMOD.Studio): no audio here, so a sound prints its event path
-// and position to standard output as it plays, and a music instance prints when it starts and when a
-// parameter takes a new value.
+// and position to standard output as it plays, and a music instance prints when it starts, when it stops
+// and when a parameter takes a new value.
 using System;
 using System.Collections.Generic;
 using FMOD.Studio;
@@ -27,6 +27,8 @@ namespace FMODUnity
 
 namespace FMOD.Studio
 {
+    public enum STOP_MODE { ALLOWFADEOUT }
+
     public class EventInstance
     {
         readonly string path;
@@ -35,6 +37,10 @@ namespace FMOD.Studio
         internal EventInstance(string path) { this.path = path; }
 
         public void start() => Console.WriteLine($"music {path} started");
+
+        public void stop(STOP_MODE mode) => Console.WriteLine($"music {path} stopped");
+
+        public void release() => parameters.Clear();
 
         public void setParameterByName(string name, float value)
         {

@@ -55,7 +55,7 @@ public class GameTests : IDisposable
         Scenes.Start(0);
         string first = Host.Do("wait 1"), second = Host.Do("wait 1");
         Assert.StartsWith("menu | past", first);
-        Assert.InRange(Number(first, "yaw"), 5, 25);
+        Assert.InRange(Number(first, "yaw"), 10, 50);
         Assert.NotEqual(Number(first, "yaw"), Number(second, "yaw"));
         Assert.EndsWith("view: Spaceport (0.0, 0.0, 10.0)", Host.Do("wait 3.1"));
         Assert.Equal(Camera.main.transform.position, Object.FindObjectsOfType<UnityEngine.VFX.VisualEffect>().Single().transform.position);
@@ -220,12 +220,14 @@ public class GameTests : IDisposable
         alien.TakeDamage(45);
         Engine.Step();
         Assert.Equal(0.55f, alien.GetComponentsInChildren<Transform>()[1].localScale.x, 3);
+        alien.transform.rotation = Quaternion.Euler(0, 90, 0);
+        alien.TakeDamage(55);
         alien.TakeDamage(55);
         Engine.Step();
         Assert.False(alien);
         Assert.Equal(units - 1, WaveSpawner.instance.currentUnits);
         Assert.Equal(1, Heard("SmallCrumble"));
-        Assert.Contains(Object.FindObjectsOfType<DissolveDestroy>(), d => d.gameObject.name == "BrokenAlien(Clone)");
+        Assert.Equal(270, Object.FindObjectsOfType<DissolveDestroy>().Single(d => d.gameObject.name == "BrokenAlien(Clone)").transform.eulerAngles.y, 2);
     }
 
     [Fact]
@@ -281,7 +283,7 @@ public class GameTests : IDisposable
         Host.Do("shoot");
         Host.Do("wait 0.5");
         Host.Do("shoot");
-        Host.Do("reload");
+        Assert.Contains("ammo 12, chambers 6", Host.Do("reload"));
         Host.Do("wait 1.5");
         Assert.Equal(1, Heard("PastReload"));
         Assert.Contains("chambers 5", Host.Do("shoot"));
@@ -378,9 +380,11 @@ public class GameTests : IDisposable
     public void BrokenThingsExplodeDissolveAndClearUp()
     {
         Game();
+        Object.FindObjectsOfType<BreakRabbit>().Single().transform.rotation = Quaternion.Euler(0, 90, 0);
         Host.Do("move -3 10");
         Assert.DoesNotContain(Object.FindObjectsOfType<BreakRabbit>(), r => true);
         DissolveDestroy broken = Object.FindObjectsOfType<DissolveDestroy>().Single();
+        Assert.Equal(90, broken.transform.eulerAngles.y, 2);
         Vector3 bit = broken.GetComponentsInChildren<Transform>()[1].localPosition;
         Host.Do("wait 1");
         Assert.NotEqual(bit, broken.GetComponentsInChildren<Transform>()[1].localPosition);
