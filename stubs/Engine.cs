@@ -478,9 +478,7 @@ namespace UnityEngine
             if (!obj) return;
             if (obj is Component c)
             {
-                c.destroyed = true;
-                Wake(c);
-                if (c.awoken) Send(c, "OnDestroy");
+                Retire(c);
                 c.go.components.Remove(c);
                 return;
             }
@@ -488,10 +486,18 @@ namespace UnityEngine
             foreach (GameObject go in Tree(root).ToList())
             {
                 go.destroyed = true;
-                foreach (Component part in go.components) { part.destroyed = true; Wake(part); if (part.awoken) Send(part, "OnDestroy"); }
+                foreach (Component part in go.components) Retire(part);
                 objects.Remove(go);
             }
             root.transform.parent?.children.Remove(root.transform);
+        }
+
+        /// <summary>Marks a component destroyed: OnDisable if it was live, then OnDestroy if it had awoken.</summary>
+        static void Retire(Component c)
+        {
+            c.destroyed = true;
+            Wake(c);
+            if (c.awoken) Send(c, "OnDestroy");
         }
     }
 }
