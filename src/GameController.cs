@@ -155,12 +155,12 @@ public class GameController : MonoBehaviour
         isFuture = !isFuture;
     }
 
-    IEnumerator StopSwap(GameObject goopy)
+    IEnumerator StopSwap(GameObject spawnedParticle)
     {
         // The effect stops emitting after 2 s and is destroyed 4 s later, 6 s in all.
         yield return new WaitForSeconds(2);
-        goopy.GetComponent<VisualEffect>().Stop();
-        Destroy(goopy, 4);
+        spawnedParticle.GetComponent<VisualEffect>().Stop();
+        Destroy(spawnedParticle, 4);
     }
 
     public void BaseDamage(float damageAmt)
