@@ -13,9 +13,9 @@ public class DissolveDestroy : MonoBehaviour
     {
         // GetComponentsInChildren includes this object's own Transform. Every object in the
         // hierarchy needs a MeshRenderer, or the Add throws.
-        foreach(Transform x in GetComponentsInChildren<Transform>())
+        foreach(Transform child in GetComponentsInChildren<Transform>())
         {
-            skinnedMaterials.Add(x.gameObject.GetComponent<MeshRenderer>().material);
+            skinnedMaterials.Add(child.gameObject.GetComponent<MeshRenderer>().material);
         }
         
         StartCoroutine("DissolveCo");
