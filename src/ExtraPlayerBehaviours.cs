@@ -137,8 +137,7 @@ public class ExtraPlayerBehaviours : MonoBehaviour
             // coldest to hottest.
             heatBar.fillAmount = currentGunHeat / maxGunHeat;
 
-            Color color = Color.Lerp(coldestColor, hottestColor, heatBar.fillAmount);
-            heatBar.color = color;
+            heatBar.color = Color.Lerp(coldestColor, hottestColor, heatBar.fillAmount);
         }
 
         animator.SetFloat("Speed", GetComponent<CharacterController>().velocity.magnitude);
