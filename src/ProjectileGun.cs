@@ -116,9 +116,9 @@ public class ProjectileGun : MonoBehaviour
         Vector3 directionWithoutSpread = targetPoint - attackPoint.position;
 
         //Calculate spread
-        float x = Random.Range(-spread, spread);
         // Spread is added in world x and y to the unnormalized direction, so it bends near shots
         // more than far ones; e.g. 0.1 at 10 units is about 0.6 degrees.
+        float x = Random.Range(-spread, spread);
         float y = Random.Range(-spread, spread);
 
         //Calculate new diretion with spread
